@@ -251,7 +251,7 @@ namespace TelriTra.WorshipManager.Controls
                 Background bg = (Background)PreviewDisplay.DisplayControl.CurrentItem;
                 // For a colour-only preview, the background is rebuilt from the colour currently
                 // selected in the combo.
-                if (bg.BackgroundImage.Length == 0)
+                if (bg != null && bg.BackgroundImage.Length == 0)
                 {
                     WMColor colour = (WMColor)BackgroundColor.SelectedItem;
                     bg = new Background("", colour.Color);

@@ -21,6 +21,7 @@ namespace TelriTra.WorshipManager.Windows
             _background = Background;
             
             this.Backgrounds.SetCurrentBackground(_background);
+            this.Backgrounds.OnCurrentBackgroundChanged += new EventHandler(Backgrounds_OnCurrentBackgroundChanged);
         }
 
         private void buttonOK_Click(object sender, RoutedEventArgs e)
