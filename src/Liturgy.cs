@@ -26,6 +26,7 @@ namespace TelriTra.WorshipManager
             this.WrittenBy = "";
             this.Copyright = "";
             this.BackgroundImage = GlobalVars.global_LiturgyBackground;
+            this.BackgroundColor = GlobalVars.global_LiturgyBackgroundColor;
             this.Footer = "";
             this.TextStyle = GlobalVars.global_LiturgyTextStyle;
             this.TextAlign = GlobalVars.global_LiturgyTextAlign;

@@ -25,8 +25,6 @@ namespace TelriTra.WorshipManager.Windows
             _projector.BackgroundColor = GlobalVars.global_FilterColor;
             General.DataContext = _projector;
 
-            // A new liturgy keeps the songs' background colour, so the liturgy default is set here.
-            _liturgy.BackgroundColor = GlobalVars.global_LiturgyBackgroundColor;
             SongsDefaults.Content = _songs;
             BibleDefaults.Content = _bible;
             LiturgyDefaults.Content = _liturgy;
