@@ -176,7 +176,7 @@ namespace TelriTra.WorshipManager
                 TextRange tr = new TextRange(doc.ContentStart, doc.ContentEnd);
                 MemoryStream ms = new MemoryStream();
                 tr.Save(ms, DataFormats.Xaml);
-                base.DisplayText = System.Text.Encoding.Default.GetString(ms.ToArray());
+                base.DisplayText = System.Text.Encoding.UTF8.GetString(ms.ToArray());
                 
 
                 reader.Close();

@@ -168,7 +168,7 @@ namespace TelriTra.WorshipManager.Controls
                 TextRange tr = new TextRange(tempFlowDoc.ContentStart, tempFlowDoc.ContentEnd);
                 System.IO.MemoryStream ms = new System.IO.MemoryStream();
                 tr.Save(ms, DataFormats.Xaml);
-                newBible.DisplayText = Encoding.Default.GetString(ms.ToArray()); 
+                newBible.DisplayText = Encoding.UTF8.GetString(ms.ToArray()); 
 
                 App.mainWindow.schedule.AddScheduleItem(newBible, true);
             }

@@ -110,10 +110,11 @@ namespace TelriTra.WorshipManager.Windows
 
         private void buttonSave_Click(object sender, RoutedEventArgs e)
         {
-            // The title binding updates on LostFocus. A toolbar is its own focus scope, so
-            // clicking Save leaves focus in the text box, and the value is pushed here before
+            // The title binding and the text are stored on LostFocus. A toolbar is its own focus
+            // scope, so clicking Save leaves focus in the editor, and both are pushed here before
             // saving.
             this.texBoxTitle.GetBindingExpression(TextBox.TextProperty).UpdateSource();
+            this.richTextBoxDisplayText_LostFocus(sender, e);
 
             this.returnValue = this._liturgy.Save();
 

@@ -90,8 +90,9 @@ namespace TelriTra.WorshipManager.Windows
 
         private void buttonSave_Click(object sender, RoutedEventArgs e)
         {
-            //need to make sure the title text box is updated as it is not set to update using LostFocus() and won't update otherwise on a shortcut focus key
+            //need to make sure the title text box and the lyrics are updated as they are only stored on LostFocus() and won't update otherwise on a shortcut focus key
             texBoxTitle.GetBindingExpression(TextBox.TextProperty).UpdateSource();
+            richTextBoxDisplayText_LostFocus(sender, e);
 
             // If the save fails, the window stays open.
             returnValue = _song.Save();
