@@ -44,7 +44,7 @@ namespace TelriTra.WorshipManager
 
         public override string ToString()
         {
-            return "<item title='" + Title + "' backgroundimage='" + base.BackgroundImage + "' backgroundcolorr='" + base.BackgroundColor.R.ToString() +
+            return "<item title='" + System.Security.SecurityElement.Escape(Title) + "' backgroundimage='" + System.Security.SecurityElement.Escape(base.BackgroundImage) + "' backgroundcolorr='" + base.BackgroundColor.R.ToString() +
                    "' backgroundcolorg='" + base.BackgroundColor.G.ToString() + "' backgroundcolorb='" + base.BackgroundColor.B.ToString() +
                    "' type='" + this.GetType().ToString() + "' />";
         }

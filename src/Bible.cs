@@ -6,6 +6,7 @@ using System.Windows.Media;
 using System.IO;
 using System.Windows.Documents;
 using System.Windows;
+using System.Security;
 
 namespace TelriTra.WorshipManager
 {
@@ -190,10 +191,11 @@ namespace TelriTra.WorshipManager
         public override string ToString()
         {
             // Writes the same attributes Load reads. The title and type are extra, and Load does
-            // not read them back; it rebuilds the title itself.
-            return "<item  version='" + version  + "' book='" + book + "' booktitle='" + booktitle + "' chapter='" + chapter +
-                   "' startverse='" + startverse + "' endverse='" + endverse + "' title='" + Title + "'" +
-                   " backgroundimage='" + base.BackgroundImage + "' backgroundcolorr='" + base.BackgroundColor.R.ToString() + "' backgroundcolorg='" + base.BackgroundColor.G.ToString() + "' backgroundcolorb='" + base.BackgroundColor.B.ToString() + "' " 
+            // not read them back; it rebuilds the title itself. Text values are escaped, so a
+            // quote or ampersand in them keeps the markup well-formed.
+            return "<item  version='" + SecurityElement.Escape(version)  + "' book='" + book + "' booktitle='" + SecurityElement.Escape(booktitle) + "' chapter='" + chapter +
+                   "' startverse='" + startverse + "' endverse='" + endverse + "' title='" + SecurityElement.Escape(Title) + "'" +
+                   " backgroundimage='" + SecurityElement.Escape(base.BackgroundImage) + "' backgroundcolorr='" + base.BackgroundColor.R.ToString() + "' backgroundcolorg='" + base.BackgroundColor.G.ToString() + "' backgroundcolorb='" + base.BackgroundColor.B.ToString() + "' " 
                     + "forecolorr='" + base.ForeColor.R.ToString() + "' forecolorg='" + base.ForeColor.G.ToString() + "' forecolorb='" + base.ForeColor.B.ToString() + "' " 
                     + "type='" + this.GetType().ToString() + "' />";
         }

@@ -12,12 +12,12 @@ namespace TelriTra.WorshipManager {
         private UIElement _dropTarget;
         private Type _sourcedatatype;
         /// <summary>
-        /// The defaults are not lowercased here, while DragOver compares against lowercased
-        /// formats, so only values set through AllowedDataTypes are matched reliably.
+        /// Lowercased like the values set through AllowedDataTypes, as DragOver compares against
+        /// lowercased formats.
         /// </summary>
-        private string[] _datatypes = { typeof(UIElement).ToString(), "Text" };
+        private string[] _datatypes = { typeof(UIElement).ToString().ToLower(), "text" };
         private DragDropEffects _allowedEffects;
-        private Brush _oldBorderBrush;
+        private Brush _oldBackground;
         private Thickness _oldBorderThickness;
 
         public string[] AllowedDataTypes {
@@ -100,9 +100,9 @@ namespace TelriTra.WorshipManager {
                 // Only direct children of the drop target are highlighted, so nested items are
                 // left as they are.
                 if (scheduleTreeViewItem.Parent == _dropTarget) {
-                    _oldBorderBrush = ctrl.BorderBrush;
-                    // The highlight is painted on Background, while the brush saved for restoring
-                    // is read from BorderBrush.
+                    // The highlight is painted on Background, so that is the brush saved for
+                    // restoring.
+                    _oldBackground = ctrl.Background;
                     ctrl.Background = new SolidColorBrush(Color.FromRgb(206, 191, 94));
                 }
             }
@@ -113,7 +113,7 @@ namespace TelriTra.WorshipManager {
             if (scheduleTreeViewItem != null) {
                 var ctrl = (Control)scheduleTreeViewItem;
                 if (scheduleTreeViewItem.Parent == _dropTarget) {
-                    ctrl.Background = _oldBorderBrush;
+                    ctrl.Background = _oldBackground;
                 }
             }
         }

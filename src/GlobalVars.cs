@@ -380,9 +380,8 @@ namespace TelriTra.WorshipManager {
             SetConfig("BibleDefault", global_BibleDefault);
             // Text Style
             SetConfig("BibleTextStyle",global_BibleTextStyle.ToString());
-            // Vertical alignment is loaded but not saved here, so changes to it do not persist;
-            // the same applies to Songs and Liturgy.
             SetConfig("BibleTextAlign", global_BibleTextAlign.ToString());
+            SetConfig("BibleVerticalTextAlign", global_BibleVerticalTextAlign.ToString());
             // Text Colors
             SetConfig("BibleOutlineColorR", global_BibleOutlineColor.R.ToString());
             SetConfig("BibleOutlineColorG", global_BibleOutlineColor.G.ToString());
@@ -414,6 +413,7 @@ namespace TelriTra.WorshipManager {
             // Text Style
             SetConfig("SongsTextStyle", global_SongsTextStyle.ToString());
             SetConfig("SongsTextAlign", global_SongsTextAlign.ToString());
+            SetConfig("SongsVerticalTextAlign", global_SongsVerticalTextAlign.ToString());
             // Text Colors
             SetConfig("SongsOutlineColorR", global_SongsOutlineColor.R.ToString());
             SetConfig("SongsOutlineColorG", global_SongsOutlineColor.G.ToString());
@@ -444,6 +444,7 @@ namespace TelriTra.WorshipManager {
             // Text Style
             SetConfig("LiturgyTextStyle",global_LiturgyTextStyle.ToString());
             SetConfig("LiturgyTextAlign", global_LiturgyTextAlign.ToString());
+            SetConfig("LiturgyVerticalTextAlign", global_LiturgyVerticalTextAlign.ToString());
             // Text Colors
             SetConfig("LiturgyOutlineColorR", global_LiturgyOutlineColor.R.ToString());
             SetConfig("LiturgyOutlineColorG", global_LiturgyOutlineColor.G.ToString());

@@ -164,15 +164,14 @@ namespace TelriTra.WorshipManager
 
                 using (OleDbConnection conn = new OleDbConnection(this.conn))
                 {
-                    // New items store the background path with the application base directory
-                    // stripped, while updates strip the global image path instead, so the stored
-                    // form depends on which branch ran.
+                    // New items store the background path with the global image path stripped, as
+                    // updates do, so Load finds the picture again.
                     String sBGimage = this.BackgroundImage;
                     // BackgroundImage is not null-checked here, unlike in the update branch, so a
                     // null value throws before the insert.
                     if (sBGimage.Length > 0)
-                        if (sBGimage.Replace(AppDomain.CurrentDomain.BaseDirectory, "") != sBGimage)
-                            sBGimage = sBGimage.Replace(AppDomain.CurrentDomain.BaseDirectory, "");
+                        if (sBGimage.Replace(GlobalVars.global_ImagePath, "") != sBGimage)
+                            sBGimage = sBGimage.Replace(GlobalVars.global_ImagePath, "");
                     OleDbCommand cmd = new OleDbCommand(sql, conn);
                     cmd.CommandType = CommandType.StoredProcedure;
                     cmd.Parameters.AddWithValue("@sTitle", this.Title);
@@ -229,10 +228,9 @@ namespace TelriTra.WorshipManager
                     }
                     catch (OleDbException ex)
                     {
-                        // This error code is the generic OLE DB failure code, which here is taken
-                        // to mean a duplicate title; any other failure with the same code shows
-                        // the same message.
-                        if (ex.ErrorCode == -2147467259)
+                        // Jet reports a duplicate title (a unique index violation) as error 3022;
+                        // any other database error is shown as is.
+                        if (ex.Errors[0].SQLState == "3022")
                             MessageBox.Show("This title is already used. Please modify the title and try again", "Duplicate title", MessageBoxButton.OK, MessageBoxImage.Error);
                         else
                             MessageBox.Show(ex.Errors[0].Message, "Error saving", MessageBoxButton.OK, MessageBoxImage.Error);
@@ -294,7 +292,7 @@ namespace TelriTra.WorshipManager
                     }
                     catch (OleDbException ex)
                     {
-                        if (ex.ErrorCode == -2147467259)
+                        if (ex.Errors[0].SQLState == "3022")
                             MessageBox.Show("This title is already used. Please modify the title and try again", "Duplicate title", MessageBoxButton.OK, MessageBoxImage.Error);
                         else
                             MessageBox.Show(ex.Errors[0].Message, "Error saving", MessageBoxButton.OK, MessageBoxImage.Error);
@@ -331,14 +329,12 @@ namespace TelriTra.WorshipManager
 
         public override string ToString()
         {
-            // Title is inserted without escaping, so a quote in it produces malformed markup.
-            return "<item id='" + this.ID + "' title='" + this.Title + "' type='" + this.GetType().ToString() + "' />";
+            // Title is escaped, so a quote or ampersand in it keeps the markup well-formed.
+            return "<item id='" + this.ID + "' title='" + System.Security.SecurityElement.Escape(this.Title) + "' type='" + this.GetType().ToString() + "' />";
         }
 
         public override FlowDocument ToPrintDocument()
         {
-            // The wait cursor is set again before returning rather than being reset, so callers
-            // must clear Mouse.OverrideCursor themselves.
             Mouse.OverrideCursor = Cursors.Wait;
             FlowDocument fdSource = this.FlowDocument;
             Uri uri = new Uri("Documents/PrintLiturgy.xaml", UriKind.Relative);
@@ -364,7 +360,7 @@ namespace TelriTra.WorshipManager
             TextBlock Footer = (TextBlock)fdDestination.FindName("Footer");
             Footer.Text = this.Footer;
 
-            Mouse.OverrideCursor = Cursors.Wait;
+            Mouse.OverrideCursor = null;
             return fdDestination;
         }
     }

@@ -137,8 +137,8 @@ namespace TelriTra.WorshipManager
         }
 
         /// <summary>
-        /// Prints the print document the way the schedule is printed. The cursor is cleared
-        /// first, as some print documents leave the wait cursor set.
+        /// Prints the print document the way the schedule is printed, with the cursor cleared
+        /// first.
         /// </summary>
         public void Print()
         {

@@ -262,9 +262,9 @@ namespace TelriTra.WorshipManager
 						}
 						catch (OleDbException ex)
 						{
-							// This error code is taken as a duplicate title; any other database
-							// error is shown as is.
-							if (ex.ErrorCode == -2147467259)
+							// Jet reports a duplicate title (a unique index violation) as error
+							// 3022; any other database error is shown as is.
+							if (ex.Errors[0].SQLState == "3022")
 							{
 								MessageBox.Show("This title is already used. Please modify the title and try again", "Duplicate title", MessageBoxButton.OK, MessageBoxImage.Hand);
 							}
@@ -335,7 +335,7 @@ namespace TelriTra.WorshipManager
 						}
 						catch (OleDbException ex)
 						{
-							if (ex.ErrorCode == -2147467259)
+							if (ex.Errors[0].SQLState == "3022")
 							{
 								MessageBox.Show("This title is already used. Please modify the title and try again", "Duplicate title", MessageBoxButton.OK, MessageBoxImage.Hand);
 							}
@@ -375,8 +375,8 @@ namespace TelriTra.WorshipManager
 		}
 		public override string ToString()
 		{
-			// Title is inserted without escaping, so a quote in the title gives malformed markup.
-			return "<item id='" + this.ID + "' title='" + this.Title + "' type='" + this.GetType().ToString() + "' />";
+			// Title is escaped, so a quote or ampersand in it keeps the markup well-formed.
+			return "<item id='" + this.ID + "' title='" + System.Security.SecurityElement.Escape(this.Title) + "' type='" + this.GetType().ToString() + "' />";
 		}
 		public System.Windows.Documents.FlowDocument ToDocument()
 		{
