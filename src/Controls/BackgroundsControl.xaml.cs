@@ -203,7 +203,7 @@ namespace TelriTra.WorshipManager.Controls
         /// <param name="e"></param>
         private void PhotosListBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (PhotosListBox.SelectedItems != null)
+            if (PhotosListBox.SelectedItem != null)
             {
                 Background bg = (Background)PhotosListBox.SelectedItem;
                 PreviewDisplay.DisplayControl.SetCurrentItem(bg, 1);

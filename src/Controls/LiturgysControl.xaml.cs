@@ -27,19 +27,19 @@ namespace TelriTra.WorshipManager.Controls
         {   
             InitializeComponent();
 
+            // The collection is not loaded in the designer.
+            if (!DesignerProperties.GetIsInDesignMode(this))
+            {
+                Liturgys = new LiturgyCollection();
+                this.DataContext = Liturgys;
+            }
+
             if (lv.Items.Count > 0 )
             {
                 // Resetting to -1 first makes sure SelectionChanged fires even if index 0 was
                 // already selected.
                 lv.SelectedIndex = -1;
                 lv.SelectedIndex = 0;
-            }
-
-            // The collection is not loaded in the designer.
-            if (!DesignerProperties.GetIsInDesignMode(this))
-            {
-                Liturgys = new LiturgyCollection();
-                this.DataContext = Liturgys;
             }
         }
 

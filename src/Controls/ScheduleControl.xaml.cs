@@ -326,7 +326,6 @@ namespace TelriTra.WorshipManager.Controls
             sfd.Filter = "Service Schedule(*.bswms)|*.bswms|Service Schedule Template(*.bswmt)|*.bswmt";
             // The suggested extension follows the currently open file, template or schedule.
             sfd.DefaultExt = "*" + System.IO.Path.GetExtension(filenameandpath);
-            IsDirty = false;
 
             bool? result = sfd.ShowDialog();
             if ((bool)result)
@@ -436,8 +435,6 @@ namespace TelriTra.WorshipManager.Controls
             }
             Mouse.OverrideCursor = Cursors.Wait;
             App.mainWindow.SetStatusBarText("Loading " + FullPath + ", please wait...");
-            treeViewSchedule.BeginInit();
-            treeViewSchedule.Items.Clear();
 
             XmlDocument doc = new XmlDocument();
             // No resolver, so the file cannot pull in external entities or DTDs while loading.
@@ -448,9 +445,17 @@ namespace TelriTra.WorshipManager.Controls
             }
             catch (Exception ex)
             {
+                // The open schedule and its file name stay as they were.
+                Mouse.OverrideCursor = null;
+                App.mainWindow.SetStatusBarText("");
                 MessageBox.Show("This is not a valid WorshipManager file.\r\n\r\n" + ex.Message,
                     GlobalVars.global_AppName, MessageBoxButton.OK, MessageBoxImage.Warning);
+                return;
             }
+            treeViewSchedule.BeginInit();
+            treeViewSchedule.Items.Clear();
+            // The shown node belonged to the old tree, so the next item is found in the new one.
+            nowdisplaying = null;
             XmlNodeList sections = doc.SelectNodes("/service/section");
             foreach (XmlNode section in sections)
             {
@@ -469,18 +474,18 @@ namespace TelriTra.WorshipManager.Controls
                     {
                         case "TelriTra.WorshipManager.Song":
                             Song s = new Song(Int32.Parse(scheduleItem.Attributes["id"].Value));
-                            AddScheduleItem(s, false);
+                            AddScheduleItem(s, false, t.Items.Count);
                             break;
                         case "TelriTra.WorshipManager.Liturgy":
                             Liturgy l = new Liturgy(Int32.Parse(scheduleItem.Attributes["id"].Value));
-                            AddScheduleItem(l, false);
+                            AddScheduleItem(l, false, t.Items.Count);
                             break;
                         case "TelriTra.WorshipManager.Bible":
                             XmlDocument bd = new XmlDocument();
                             bd.LoadXml(scheduleItem.OuterXml);
                             Bible b = new Bible();
                             b.Load(bd);
-                            AddScheduleItem(b, false);
+                            AddScheduleItem(b, false, t.Items.Count);
                             bd = null;
                             break;
                         case "TelriTra.WorshipManager.Background":
@@ -488,7 +493,7 @@ namespace TelriTra.WorshipManager.Controls
                             bkd.LoadXml(scheduleItem.OuterXml);
                             Background bk = new Background();
                             bk.Load(bkd);
-                            AddScheduleItem(bk, false);
+                            AddScheduleItem(bk, false, t.Items.Count);
                             bkd = null;
                             break;
                     }

@@ -24,20 +24,20 @@ namespace TelriTra.WorshipManager.Controls
         public SongsControl()
         {
             InitializeComponent();
-            // Resetting to -1 before 0 makes sure SelectionChanged fires and the preview fills,
-            // even if index 0 was already selected.
-            if (lv.Items.Count > 0)
-            {
-                lv.SelectedIndex = -1;
-                lv.SelectedIndex = 0;
-            }
-
             // The designer has no song store, so the collection and DataContext are only created
             // at run time.
             if (!System.ComponentModel.DesignerProperties.GetIsInDesignMode(this))
             {
                 Songs = new SongCollection();
                 this.DataContext = Songs;
+            }
+
+            // Resetting to -1 before 0 makes sure SelectionChanged fires and the preview fills,
+            // even if index 0 was already selected.
+            if (lv.Items.Count > 0)
+            {
+                lv.SelectedIndex = -1;
+                lv.SelectedIndex = 0;
             }
         }
 
