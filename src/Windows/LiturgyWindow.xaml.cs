@@ -114,6 +114,12 @@ namespace TelriTra.WorshipManager.Windows
             // scope, so clicking Save leaves focus in the editor, and both are pushed here before
             // saving.
             this.texBoxTitle.GetBindingExpression(TextBox.TextProperty).UpdateSource();
+            // The same goes for any other box that still has focus, such as the author.
+            TextBox focusedBox = FocusManager.GetFocusedElement(this) as TextBox;
+            if (focusedBox != null && focusedBox.GetBindingExpression(TextBox.TextProperty) != null)
+            {
+                focusedBox.GetBindingExpression(TextBox.TextProperty).UpdateSource();
+            }
             this.richTextBoxDisplayText_LostFocus(sender, e);
 
             this.returnValue = this._liturgy.Save();

@@ -273,25 +273,39 @@ namespace TelriTra.WorshipManager.Windows
                 case "_Compact and repair database":
                     Mouse.OverrideCursor = Cursors.Wait;
                     InitStatusBarProgress("Backup current file", true);
-                    // The old copy is deleted first because File.Copy without overwrite throws if
-                    // the target exists; on a first run with no .old file Delete does nothing. The
-                    // live file must then be removed because CompactDatabase fails if the
-                    // destination already exists.
-                    System.IO.File.Delete(GlobalVars.global_SongsDB + ".old");
-                    System.IO.File.Copy(GlobalVars.global_SongsDB, GlobalVars.global_SongsDB + ".old");
-                    System.IO.File.Delete(GlobalVars.global_SongsDB);
-                    SetStatusBarText("Compact and repair database");
-                    JRO.JetEngine jro = new JetEngineClass();
-                    // Compacts from the .old copy into a fresh file at the original path. Engine
-                    // Type=5 asks Jet to write the 4.0 format. If this throws, the original path
-                    // is left without a database and only the .old copy remains, and the wait
-                    // cursor and progress bar stay on.
-                    jro.CompactDatabase("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + GlobalVars.global_SongsDB + ".old",
-                        "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + GlobalVars.global_SongsDB + ";Jet OLEDB:Engine Type=5");
-                    SetStatusBarText("");                       // Reset to default text
-                    HideStatusBarProgress();
-                    Mouse.OverrideCursor = null;
-                    MessageBox.Show("Compact and repair complete", GlobalVars.global_AppName);
+                    bool liveDeleted = false;
+                    try
+                    {
+                        // The old copy is deleted first because File.Copy without overwrite throws
+                        // if the target exists; on a first run with no .old file Delete does
+                        // nothing. The live file must then be removed because CompactDatabase fails
+                        // if the destination already exists.
+                        System.IO.File.Delete(GlobalVars.global_SongsDB + ".old");
+                        System.IO.File.Copy(GlobalVars.global_SongsDB, GlobalVars.global_SongsDB + ".old");
+                        System.IO.File.Delete(GlobalVars.global_SongsDB);
+                        liveDeleted = true;
+                        SetStatusBarText("Compact and repair database");
+                        JRO.JetEngine jro = new JetEngineClass();
+                        // Compacts from the .old copy into a fresh file at the original path.
+                        // Engine Type=5 asks Jet to write the 4.0 format.
+                        jro.CompactDatabase("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + GlobalVars.global_SongsDB + ".old",
+                            "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + GlobalVars.global_SongsDB + ";Jet OLEDB:Engine Type=5");
+                        SetStatusBarText("");                       // Reset to default text
+                        HideStatusBarProgress();
+                        Mouse.OverrideCursor = null;
+                        MessageBox.Show("Compact and repair complete", GlobalVars.global_AppName);
+                    }
+                    catch (Exception ex)
+                    {
+                        // Once the live file is gone, the .old copy is put back in its place, over
+                        // anything the compaction left there.
+                        if (liveDeleted)
+                            System.IO.File.Copy(GlobalVars.global_SongsDB + ".old", GlobalVars.global_SongsDB, true);
+                        SetStatusBarText("");                       // Reset to default text
+                        HideStatusBarProgress();
+                        Mouse.OverrideCursor = null;
+                        MessageBox.Show("Compact and repair failed:\r\n\r\n" + ex.Message, GlobalVars.global_AppName, MessageBoxButton.OK, MessageBoxImage.Error);
+                    }
                     break;
 
                 //----------------------------------------------------------------------------

@@ -92,6 +92,12 @@ namespace TelriTra.WorshipManager.Windows
         {
             //need to make sure the title text box and the lyrics are updated as they are only stored on LostFocus() and won't update otherwise on a shortcut focus key
             texBoxTitle.GetBindingExpression(TextBox.TextProperty).UpdateSource();
+            // The same goes for any other box that still has focus, such as the author.
+            TextBox focusedBox = FocusManager.GetFocusedElement(this) as TextBox;
+            if (focusedBox != null && focusedBox.GetBindingExpression(TextBox.TextProperty) != null)
+            {
+                focusedBox.GetBindingExpression(TextBox.TextProperty).UpdateSource();
+            }
             richTextBoxDisplayText_LostFocus(sender, e);
 
             // If the save fails, the window stays open.
