@@ -36,9 +36,9 @@ namespace TelriTra.WorshipManager {
         /// Hooks the element's drag events right away; the helper keeps no way to detach them, so
         /// it stays attached as long as the element does.
         /// </summary>
-        public DropHelper(Type sourecedatatype, UIElement wrapper) {
+        public DropHelper(Type sourcedatatype, UIElement wrapper) {
             _dropTarget = wrapper;
-            _sourcedatatype = sourecedatatype;
+            _sourcedatatype = sourcedatatype;
             _dropTarget.AllowDrop = true;
             _dropTarget.DragEnter += new DragEventHandler(_dropTarget_DragEnter);
             _dropTarget.DragOver += new DragEventHandler(DropTarget_DragOver);

@@ -45,16 +45,15 @@ namespace TelriTra.WorshipManager{
             // The adorned element must be a FrameworkElement whose parent is also a
             // FrameworkElement. Otherwise the right and bottom handlers have no container size to
             // clamp against.
-            FrameworkElement adornedHTMLViewer = adornedElement as FrameworkElement;
-            FrameworkElement adornedHTMLViewerParent = adornedHTMLViewer.Parent as FrameworkElement;
-            parentElement = adornedHTMLViewerParent as FrameworkElement;
+            FrameworkElement adornedFrameworkElement = adornedElement as FrameworkElement;
+            parentElement = adornedFrameworkElement.Parent as FrameworkElement;
 
             // Listens on the adorned element itself, so the handles hide and show with it.
-            adornedHTMLViewer.IsVisibleChanged += new DependencyPropertyChangedEventHandler(parentElement_IsVisibleChanged);
+            adornedFrameworkElement.IsVisibleChanged += new DependencyPropertyChangedEventHandler(adornedElement_IsVisibleChanged);
 
         }
 
-        void parentElement_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
+        void adornedElement_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             bool isVisible = (bool)e.NewValue;
             Visibility visibility = Visibility.Collapsed;
@@ -73,139 +72,138 @@ namespace TelriTra.WorshipManager{
         }
 
         private void HandleTop(object sender, DragDeltaEventArgs args) {
-            FrameworkElement adornedHTMLViewerParent = AdornedElement as FrameworkElement;
+            FrameworkElement adornedElement = AdornedElement as FrameworkElement;
             Thumb hitThumb = sender as Thumb;
 
             // Ignores drags when the adorned element is not a FrameworkElement or the sender is
             // not a Thumb.
-            if (adornedHTMLViewerParent == null || hitThumb == null) return;
-                adornedHTMLViewerParent.Margin = new Thickness(
-                    adornedHTMLViewerParent.Margin.Left,
-                    Math.Max(Math.Min(adornedHTMLViewerParent.Margin.Top + args.VerticalChange, adornedHTMLViewerParent.ActualHeight + adornedHTMLViewerParent.Margin.Top - 10.0f), 0),
-                    adornedHTMLViewerParent.Margin.Right,
-                    adornedHTMLViewerParent.Margin.Bottom);
+            if (adornedElement == null || hitThumb == null) return;
+                adornedElement.Margin = new Thickness(
+                    adornedElement.Margin.Left,
+                    Math.Max(Math.Min(adornedElement.Margin.Top + args.VerticalChange, adornedElement.ActualHeight + adornedElement.Margin.Top - 10.0f), 0),
+                    adornedElement.Margin.Right,
+                    adornedElement.Margin.Bottom);
             // Listeners receive the new margin as the sender, boxed as a Thickness, and must unbox
             // it. The event fires on every drag step, even when clamping left the margin
             // unchanged.
             if( OnMarginChanged!=null)
-                OnMarginChanged(adornedHTMLViewerParent.Margin,EventArgs.Empty);
+                OnMarginChanged(adornedElement.Margin,EventArgs.Empty);
         }
 
         private void HandleRight(object sender, DragDeltaEventArgs args) {
-            FrameworkElement adornedHTMLViewerParent = AdornedElement as FrameworkElement;
+            FrameworkElement adornedElement = AdornedElement as FrameworkElement;
             Thumb hitThumb = sender as Thumb;
 
-            if (adornedHTMLViewerParent == null || hitThumb == null) return;
-                adornedHTMLViewerParent.Margin = new Thickness(
-                    adornedHTMLViewerParent.Margin.Left,
-                    adornedHTMLViewerParent.Margin.Top,
-                    Math.Max(Math.Min(adornedHTMLViewerParent.Margin.Right - args.HorizontalChange, (parentElement.ActualWidth - (adornedHTMLViewerParent.Margin.Left + 10.0f))), 0),
-                    adornedHTMLViewerParent.Margin.Bottom);
+            if (adornedElement == null || hitThumb == null) return;
+                adornedElement.Margin = new Thickness(
+                    adornedElement.Margin.Left,
+                    adornedElement.Margin.Top,
+                    Math.Max(Math.Min(adornedElement.Margin.Right - args.HorizontalChange, (parentElement.ActualWidth - (adornedElement.Margin.Left + 10.0f))), 0),
+                    adornedElement.Margin.Bottom);
             if( OnMarginChanged!=null)
-                OnMarginChanged(adornedHTMLViewerParent.Margin,EventArgs.Empty);
+                OnMarginChanged(adornedElement.Margin,EventArgs.Empty);
         }
 
         private void HandleBottom(object sender, DragDeltaEventArgs args) {
-            FrameworkElement adornedHTMLViewerParent = AdornedElement as FrameworkElement;
+            FrameworkElement adornedElement = AdornedElement as FrameworkElement;
             Thumb hitThumb = sender as Thumb;
 
-            if (adornedHTMLViewerParent == null || hitThumb == null) return;
-                adornedHTMLViewerParent.Margin = new Thickness(
-                    adornedHTMLViewerParent.Margin.Left,
-                    adornedHTMLViewerParent.Margin.Top,
-                    adornedHTMLViewerParent.Margin.Right,
-                    Math.Max(Math.Min(adornedHTMLViewerParent.Margin.Bottom - args.VerticalChange, (parentElement.ActualHeight - (adornedHTMLViewerParent.Margin.Top + 10.0f))), 0));
+            if (adornedElement == null || hitThumb == null) return;
+                adornedElement.Margin = new Thickness(
+                    adornedElement.Margin.Left,
+                    adornedElement.Margin.Top,
+                    adornedElement.Margin.Right,
+                    Math.Max(Math.Min(adornedElement.Margin.Bottom - args.VerticalChange, (parentElement.ActualHeight - (adornedElement.Margin.Top + 10.0f))), 0));
             if( OnMarginChanged!=null)
-                OnMarginChanged(adornedHTMLViewerParent.Margin,EventArgs.Empty);
+                OnMarginChanged(adornedElement.Margin,EventArgs.Empty);
         }
 
         private void HandleLeft(object sender, DragDeltaEventArgs args) {
-            FrameworkElement adornedHTMLViewerParent = AdornedElement as FrameworkElement;
+            FrameworkElement adornedElement = AdornedElement as FrameworkElement;
             Thumb hitThumb = sender as Thumb;
 
-            if (adornedHTMLViewerParent == null || hitThumb == null) return;
-                adornedHTMLViewerParent.Margin = new Thickness(
-                    Math.Max(Math.Min(adornedHTMLViewerParent.Margin.Left + args.HorizontalChange, adornedHTMLViewerParent.ActualWidth + adornedHTMLViewerParent.Margin.Left - 10.0f), 0),
-                    adornedHTMLViewerParent.Margin.Top,
-                    adornedHTMLViewerParent.Margin.Right,
-                    adornedHTMLViewerParent.Margin.Bottom);
+            if (adornedElement == null || hitThumb == null) return;
+                adornedElement.Margin = new Thickness(
+                    Math.Max(Math.Min(adornedElement.Margin.Left + args.HorizontalChange, adornedElement.ActualWidth + adornedElement.Margin.Left - 10.0f), 0),
+                    adornedElement.Margin.Top,
+                    adornedElement.Margin.Right,
+                    adornedElement.Margin.Bottom);
             if( OnMarginChanged!=null)
-                OnMarginChanged(adornedHTMLViewerParent.Margin,EventArgs.Empty);
+                OnMarginChanged(adornedElement.Margin,EventArgs.Empty);
         }
 
         private void HandleBottomRight(object sender, DragDeltaEventArgs args) {
-            FrameworkElement adornedHTMLViewerParent = AdornedElement as FrameworkElement;
+            FrameworkElement adornedElement = AdornedElement as FrameworkElement;
             Thumb hitThumb = sender as Thumb;
 
-            if (adornedHTMLViewerParent == null || hitThumb == null) return;
-                adornedHTMLViewerParent.Margin = new Thickness(
-                    adornedHTMLViewerParent.Margin.Left,
-                    adornedHTMLViewerParent.Margin.Top,
-                    Math.Max(Math.Min(adornedHTMLViewerParent.Margin.Right - args.HorizontalChange, (parentElement.ActualWidth - (adornedHTMLViewerParent.Margin.Left + 10.0f))), 0),
-                    Math.Max(Math.Min(adornedHTMLViewerParent.Margin.Bottom - args.VerticalChange, (parentElement.ActualHeight - (adornedHTMLViewerParent.Margin.Top + 10.0f))), 0));
+            if (adornedElement == null || hitThumb == null) return;
+                adornedElement.Margin = new Thickness(
+                    adornedElement.Margin.Left,
+                    adornedElement.Margin.Top,
+                    Math.Max(Math.Min(adornedElement.Margin.Right - args.HorizontalChange, (parentElement.ActualWidth - (adornedElement.Margin.Left + 10.0f))), 0),
+                    Math.Max(Math.Min(adornedElement.Margin.Bottom - args.VerticalChange, (parentElement.ActualHeight - (adornedElement.Margin.Top + 10.0f))), 0));
            if( OnMarginChanged!=null)
-                OnMarginChanged(adornedHTMLViewerParent.Margin,EventArgs.Empty);
+                OnMarginChanged(adornedElement.Margin,EventArgs.Empty);
 
         }
 
         private void HandleBottomLeft(object sender, DragDeltaEventArgs args) {
-            FrameworkElement adornedHTMLViewerParent = AdornedElement as FrameworkElement;
+            FrameworkElement adornedElement = AdornedElement as FrameworkElement;
             Thumb hitThumb = sender as Thumb;
 
-            if (adornedHTMLViewerParent == null || hitThumb == null) return;
-                adornedHTMLViewerParent.Margin = new Thickness(
-                    Math.Max(Math.Min(adornedHTMLViewerParent.Margin.Left + args.HorizontalChange, adornedHTMLViewerParent.ActualWidth + adornedHTMLViewerParent.Margin.Left - 10.0f), 0),
-                    adornedHTMLViewerParent.Margin.Top,
-                    adornedHTMLViewerParent.Margin.Right,
-                    Math.Max(Math.Min(adornedHTMLViewerParent.Margin.Bottom - args.VerticalChange, (parentElement.ActualHeight - (adornedHTMLViewerParent.Margin.Top + 10.0f))), 0));
+            if (adornedElement == null || hitThumb == null) return;
+                adornedElement.Margin = new Thickness(
+                    Math.Max(Math.Min(adornedElement.Margin.Left + args.HorizontalChange, adornedElement.ActualWidth + adornedElement.Margin.Left - 10.0f), 0),
+                    adornedElement.Margin.Top,
+                    adornedElement.Margin.Right,
+                    Math.Max(Math.Min(adornedElement.Margin.Bottom - args.VerticalChange, (parentElement.ActualHeight - (adornedElement.Margin.Top + 10.0f))), 0));
             if( OnMarginChanged!=null)
-                OnMarginChanged(adornedHTMLViewerParent.Margin,EventArgs.Empty);
+                OnMarginChanged(adornedElement.Margin,EventArgs.Empty);
         }
 
         private void HandleTopRight(object sender, DragDeltaEventArgs args) {
-            FrameworkElement adornedHTMLViewerParent = AdornedElement as FrameworkElement;
+            FrameworkElement adornedElement = AdornedElement as FrameworkElement;
             Thumb hitThumb = sender as Thumb;
-            if (adornedHTMLViewerParent == null || hitThumb == null) return;
+            if (adornedElement == null || hitThumb == null) return;
             // This handler looks up the adorned element's current parent for the right-edge cap
             // instead of using the field captured in the constructor.
-            FrameworkElement parentElement = adornedHTMLViewerParent.Parent as FrameworkElement;
-                adornedHTMLViewerParent.Margin = new Thickness(
-                    adornedHTMLViewerParent.Margin.Left,
-                    Math.Max(Math.Min(adornedHTMLViewerParent.Margin.Top + args.VerticalChange, adornedHTMLViewerParent.ActualHeight + adornedHTMLViewerParent.Margin.Top - 10.0f), 0),
-                    Math.Max(Math.Min(adornedHTMLViewerParent.Margin.Right - args.HorizontalChange, (parentElement.ActualWidth - (adornedHTMLViewerParent.Margin.Left + 10.0f))), 0),
-                     adornedHTMLViewerParent.Margin.Bottom);
+            FrameworkElement parentElement = adornedElement.Parent as FrameworkElement;
+                adornedElement.Margin = new Thickness(
+                    adornedElement.Margin.Left,
+                    Math.Max(Math.Min(adornedElement.Margin.Top + args.VerticalChange, adornedElement.ActualHeight + adornedElement.Margin.Top - 10.0f), 0),
+                    Math.Max(Math.Min(adornedElement.Margin.Right - args.HorizontalChange, (parentElement.ActualWidth - (adornedElement.Margin.Left + 10.0f))), 0),
+                     adornedElement.Margin.Bottom);
             if( OnMarginChanged!=null)
-                OnMarginChanged(adornedHTMLViewerParent.Margin,EventArgs.Empty);
+                OnMarginChanged(adornedElement.Margin,EventArgs.Empty);
         }
 
         private void HandleTopLeft(object sender, DragDeltaEventArgs args) {
-            FrameworkElement adornedHTMLViewerParent = AdornedElement as FrameworkElement;
+            FrameworkElement adornedElement = AdornedElement as FrameworkElement;
             Thumb hitThumb = sender as Thumb;
 
-            if (adornedHTMLViewerParent == null || hitThumb == null) return;
-                adornedHTMLViewerParent.Margin = new Thickness(
-                    Math.Max(Math.Min(adornedHTMLViewerParent.Margin.Left + args.HorizontalChange, adornedHTMLViewerParent.ActualWidth + adornedHTMLViewerParent.Margin.Left - 10.0f), 0),
-                    Math.Max(Math.Min(adornedHTMLViewerParent.Margin.Top + args.VerticalChange, adornedHTMLViewerParent.ActualHeight + adornedHTMLViewerParent.Margin.Top - 10.0f), 0),
-                    adornedHTMLViewerParent.Margin.Right,
-                     adornedHTMLViewerParent.Margin.Bottom);
+            if (adornedElement == null || hitThumb == null) return;
+                adornedElement.Margin = new Thickness(
+                    Math.Max(Math.Min(adornedElement.Margin.Left + args.HorizontalChange, adornedElement.ActualWidth + adornedElement.Margin.Left - 10.0f), 0),
+                    Math.Max(Math.Min(adornedElement.Margin.Top + args.VerticalChange, adornedElement.ActualHeight + adornedElement.Margin.Top - 10.0f), 0),
+                    adornedElement.Margin.Right,
+                     adornedElement.Margin.Bottom);
                  if( OnMarginChanged!=null)
-                OnMarginChanged(adornedHTMLViewerParent.Margin,EventArgs.Empty);
+                OnMarginChanged(adornedElement.Margin,EventArgs.Empty);
         }
         protected override Size ArrangeOverride(Size finalSize) {
-            // Despite their names, these hold the adorner's full desired size. Each rect is
-            // shifted back by half of it, so every thumb is centred on its corner or edge
-            // midpoint. With a width of 200 and a rect width w, the top-right thumb starts at x =
-            // 200 - w/2.
-            double halfWidth = DesiredSize.Width, halfHeight = DesiredSize.Height;
+            // Each rect is shifted back by half of the adorner's desired size, so every thumb is
+            // centred on its corner or edge midpoint. With a width of 200 and a rect width w, the
+            // top-right thumb starts at x = 200 - w/2.
+            double adornerWidth = DesiredSize.Width, adornerHeight = DesiredSize.Height;
 
-            topLeft.Arrange(new Rect(-halfWidth / 2, -halfHeight / 2, halfWidth, halfHeight));
-            topRight.Arrange(new Rect(finalSize.Width - halfWidth / 2, -halfHeight / 2, halfWidth, halfHeight));
-            bottomLeft.Arrange(new Rect(-halfWidth / 2, finalSize.Height - halfHeight / 2, halfWidth, halfHeight));
-            bottomRight.Arrange(new Rect(finalSize.Width - halfWidth / 2, finalSize.Height - halfHeight / 2, halfWidth, halfHeight));
-            top.Arrange(new Rect((finalSize.Width / 2) - halfWidth / 2, -halfHeight / 2, halfWidth, halfHeight));
-            bottom.Arrange(new Rect(finalSize.Width / 2 - halfWidth / 2, finalSize.Height - halfHeight / 2, halfWidth, halfHeight));
-            left.Arrange(new Rect(-halfWidth / 2, finalSize.Height / 2 - halfHeight / 2, halfWidth, halfHeight));
-            right.Arrange(new Rect(finalSize.Width - halfWidth / 2, finalSize.Height / 2 - halfHeight / 2, halfWidth, halfHeight));
+            topLeft.Arrange(new Rect(-adornerWidth / 2, -adornerHeight / 2, adornerWidth, adornerHeight));
+            topRight.Arrange(new Rect(finalSize.Width - adornerWidth / 2, -adornerHeight / 2, adornerWidth, adornerHeight));
+            bottomLeft.Arrange(new Rect(-adornerWidth / 2, finalSize.Height - adornerHeight / 2, adornerWidth, adornerHeight));
+            bottomRight.Arrange(new Rect(finalSize.Width - adornerWidth / 2, finalSize.Height - adornerHeight / 2, adornerWidth, adornerHeight));
+            top.Arrange(new Rect((finalSize.Width / 2) - adornerWidth / 2, -adornerHeight / 2, adornerWidth, adornerHeight));
+            bottom.Arrange(new Rect(finalSize.Width / 2 - adornerWidth / 2, finalSize.Height - adornerHeight / 2, adornerWidth, adornerHeight));
+            left.Arrange(new Rect(-adornerWidth / 2, finalSize.Height / 2 - adornerHeight / 2, adornerWidth, adornerHeight));
+            right.Arrange(new Rect(finalSize.Width - adornerWidth / 2, finalSize.Height / 2 - adornerHeight / 2, adornerWidth, adornerHeight));
 
             return finalSize;
         }

@@ -82,21 +82,21 @@ namespace TelriTra.WorshipManager.Controls
                 int userStart;
                 int userEnd;
                 // get the first verse in the list 
-                int lastStart = ((Verse)lv.Items[0]).Number;
+                int firstVerse = ((Verse)lv.Items[0]).Number;
                 // get the last verse in the list 
-                int lastEnd = ((Verse)lv.Items[lv.Items.Count-1]).Number;
+                int lastVerse = ((Verse)lv.Items[lv.Items.Count-1]).Number;
 
                 // Start is checked before End because the End checks compare against userStart.
                 if (int.TryParse(StartVerse.Text, out userStart))
                 {
-                    if (userStart < lastStart)
+                    if (userStart < firstVerse)
                     {
-                        MessageBox.Show("Start verse must not be less than " + lastStart, GlobalVars.global_AppName, MessageBoxButton.OK, MessageBoxImage.Error);
+                        MessageBox.Show("Start verse must not be less than " + firstVerse, GlobalVars.global_AppName, MessageBoxButton.OK, MessageBoxImage.Error);
                         return;
                     }
-                    else if (userStart > lastEnd)
+                    else if (userStart > lastVerse)
                     {
-                        MessageBox.Show("Start verse must not be greater than " + lastEnd, GlobalVars.global_AppName, MessageBoxButton.OK, MessageBoxImage.Error);
+                        MessageBox.Show("Start verse must not be greater than " + lastVerse, GlobalVars.global_AppName, MessageBoxButton.OK, MessageBoxImage.Error);
                         return;
                     }
                 }
@@ -114,14 +114,14 @@ namespace TelriTra.WorshipManager.Controls
                         MessageBox.Show("End verse must not be less than the start verse", GlobalVars.global_AppName, MessageBoxButton.OK, MessageBoxImage.Error);
                         return;
                     }
-                    else if ( userEnd < lastStart)
+                    else if ( userEnd < firstVerse)
                     {
-                        MessageBox.Show("End verse must not be less than " + lastStart, GlobalVars.global_AppName, MessageBoxButton.OK, MessageBoxImage.Error);
+                        MessageBox.Show("End verse must not be less than " + firstVerse, GlobalVars.global_AppName, MessageBoxButton.OK, MessageBoxImage.Error);
                         return;
                     }
-                    else if ( userEnd > lastEnd)
+                    else if ( userEnd > lastVerse)
                     {
-                        MessageBox.Show("End verse must not be greater than " + lastEnd, GlobalVars.global_AppName, MessageBoxButton.OK, MessageBoxImage.Error);
+                        MessageBox.Show("End verse must not be greater than " + lastVerse, GlobalVars.global_AppName, MessageBoxButton.OK, MessageBoxImage.Error);
                         return;
                     }
                 }

@@ -180,9 +180,9 @@ namespace TelriTra.WorshipManager.Controls
         {
             //add the selected items to the schedule
             
-            foreach (Liturgy verse in lv.SelectedItems)
+            foreach (Liturgy liturgy in lv.SelectedItems)
             {
-                App.mainWindow.schedule.AddScheduleItem(verse, true);
+                App.mainWindow.schedule.AddScheduleItem(liturgy, true);
             }
         }
 

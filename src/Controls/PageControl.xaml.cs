@@ -62,8 +62,8 @@ namespace TelriTra.WorshipManager.Controls
 
         private void RefreshThumbnails()
         {
-            FlowDocumentPageViewer dc = _displayControls[0].pageViewer;
-            DynamicDocumentPaginator ddPaginator = dc.Document.DocumentPaginator as DynamicDocumentPaginator;
+            FlowDocumentPageViewer fdPageViewer = _displayControls[0].pageViewer;
+            DynamicDocumentPaginator ddPaginator = fdPageViewer.Document.DocumentPaginator as DynamicDocumentPaginator;
 
             // Detached while the list is cleared and refilled, so Clear and setting SelectedIndex
             // do not navigate the viewers.

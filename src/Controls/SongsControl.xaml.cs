@@ -112,12 +112,12 @@ namespace TelriTra.WorshipManager.Controls
 
         public void NewSong()
         {
-            Song a = new Song();
-            SongWindow w = new SongWindow(a);
-            w.Owner = App.mainWindow;
-            if ((bool)w.ShowDialog())
+            Song newSong = new Song();
+            SongWindow songWin = new SongWindow(newSong);
+            songWin.Owner = App.mainWindow;
+            if ((bool)songWin.ShowDialog())
             {
-                Songs.Add(a);
+                Songs.Add(newSong);
                 // With no header clicked yet, the new song is placed by the first column in the
                 // initial ascending direction, so it lands where the current order expects it.
                 string sortBy = gv.Columns[0].Header as string;
@@ -126,20 +126,20 @@ namespace TelriTra.WorshipManager.Controls
                     sortBy = _lastHeaderClicked.Column.Header as string;                    
                 }
                 this.Sort(sortBy, _lastDirection);
-                lv.SelectedItem = a;
-                lv.ScrollIntoView(a);
+                lv.SelectedItem = newSong;
+                lv.ScrollIntoView(newSong);
             }
         }
         private void DeleteSong(object sender, RoutedEventArgs e)
         {
-            Song a = (Song)lv.SelectedItem;
-            if (MessageBox.Show("'" + a.Title + "' will be deleted permanantly",GlobalVars.global_AppName, MessageBoxButton.OKCancel, MessageBoxImage.Warning) == MessageBoxResult.OK)
+            Song selectedSong = (Song)lv.SelectedItem;
+            if (MessageBox.Show("'" + selectedSong.Title + "' will be deleted permanantly",GlobalVars.global_AppName, MessageBoxButton.OKCancel, MessageBoxImage.Warning) == MessageBoxResult.OK)
             {
                 // The song is removed from the list only if Delete reports success, so the list
                 // still shows a song whose delete failed.
-                if (a.Delete())
+                if (selectedSong.Delete())
                 {
-                    Songs.Remove(a);
+                    Songs.Remove(selectedSong);
                 }
             }
         }
@@ -149,36 +149,35 @@ namespace TelriTra.WorshipManager.Controls
             // ShowDialog, which blocks until the editor closes.
             System.Windows.Input.Mouse.OverrideCursor = System.Windows.Input.Cursors.Wait;
             App.mainWindow.InitStatusBarProgress("Loading song", true);
-            Song a = (Song)lv.SelectedItem;
+            Song selectedSong = (Song)lv.SelectedItem;
             // The editor works on a clone, so cancelling leaves the listed song untouched. On OK,
             // the clone is what the schedule receives.
-            Song o = (Song)a.Clone();
-            SongWindow s = new SongWindow(o);
-            s.Owner = App.mainWindow;
+            Song editSong = (Song)selectedSong.Clone();
+            SongWindow songWin = new SongWindow(editSong);
+            songWin.Owner = App.mainWindow;
             App.mainWindow.SetStatusBarText("");
             App.mainWindow.HideStatusBarProgress();
             System.Windows.Input.Mouse.OverrideCursor = null;
-            if (s.ShowDialog() == true)
+            if (songWin.ShowDialog() == true)
             {
-                App.mainWindow.schedule.UpdateItem(o);
+                App.mainWindow.schedule.UpdateItem(editSong);
             }
         }
         private void AddToSchedule(object sender, RoutedEventArgs e)
         {
             // Every selected song is queued, in selection order, so multi-select adds several
             // items at once.
-            foreach (Song i in lv.SelectedItems)
+            foreach (Song song in lv.SelectedItems)
             {
-                Song s = i;
-                App.mainWindow.schedule.AddScheduleItem(s, true);
+                App.mainWindow.schedule.AddScheduleItem(song, true);
             }
         }
         public virtual bool Contains(object item)
         {
-            ScheduleItemBase dp = item as ScheduleItemBase;
+            ScheduleItemBase scheduleItem = item as ScheduleItemBase;
             // The match is a case-insensitive substring. An empty search box matches every song.
-            string filter = dp.Title.ToLower();
-            return filter.Contains(SearchText.Text.ToLower());
+            string itemTitle = scheduleItem.Title.ToLower();
+            return itemTitle.Contains(SearchText.Text.ToLower());
         }
 
 
@@ -189,16 +188,16 @@ namespace TelriTra.WorshipManager.Controls
         }
         private void lv_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            Song a = (Song)lv.SelectedItem;
+            Song song = (Song)lv.SelectedItem;
             
             //If we're in design mode this object won't exist and cause the error dialog to appear
             if (previewTitle != null) 
             {
-                if (a != null)
+                if (song != null)
                 {
-                    previewTitle.Text = a.Title;
-                    previewWrittenBy.Text = a.WrittenBy;
-                    previewDisplayText.Document = a.FlowDocument;
+                    previewTitle.Text = song.Title;
+                    previewWrittenBy.Text = song.WrittenBy;
+                    previewDisplayText.Document = song.FlowDocument;
                 }
                 else
                 {
@@ -223,8 +222,8 @@ namespace TelriTra.WorshipManager.Controls
         }
         private void PrintSong(object sender, RoutedEventArgs e)
         {
-            Song a = (Song)lv.SelectedItem;
-            a.Print();
+            Song selectedSong = (Song)lv.SelectedItem;
+            selectedSong.Print();
         }
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {

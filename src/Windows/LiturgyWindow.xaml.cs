@@ -113,7 +113,7 @@ namespace TelriTra.WorshipManager.Windows
             // The title binding and the text are stored on LostFocus. A toolbar is its own focus
             // scope, so clicking Save leaves focus in the editor, and both are pushed here before
             // saving.
-            this.texBoxTitle.GetBindingExpression(TextBox.TextProperty).UpdateSource();
+            this.textBoxTitle.GetBindingExpression(TextBox.TextProperty).UpdateSource();
             // The same goes for any other box that still has focus, such as the author.
             TextBox focusedBox = FocusManager.GetFocusedElement(this) as TextBox;
             if (focusedBox != null && focusedBox.GetBindingExpression(TextBox.TextProperty) != null)
@@ -188,7 +188,7 @@ namespace TelriTra.WorshipManager.Windows
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            Keyboard.Focus(this.texBoxTitle);
+            Keyboard.Focus(this.textBoxTitle);
 
             // Checking here raises CheckBox_Checked, so the box matches the ShowResize set in the
             // constructor.

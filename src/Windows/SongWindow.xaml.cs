@@ -91,7 +91,7 @@ namespace TelriTra.WorshipManager.Windows
         private void buttonSave_Click(object sender, RoutedEventArgs e)
         {
             //need to make sure the title text box and the lyrics are updated as they are only stored on LostFocus() and won't update otherwise on a shortcut focus key
-            texBoxTitle.GetBindingExpression(TextBox.TextProperty).UpdateSource();
+            textBoxTitle.GetBindingExpression(TextBox.TextProperty).UpdateSource();
             // The same goes for any other box that still has focus, such as the author.
             TextBox focusedBox = FocusManager.GetFocusedElement(this) as TextBox;
             if (focusedBox != null && focusedBox.GetBindingExpression(TextBox.TextProperty) != null)
@@ -167,7 +167,7 @@ namespace TelriTra.WorshipManager.Windows
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            Keyboard.Focus(texBoxTitle);
+            Keyboard.Focus(textBoxTitle);
 
             // This raises CheckBox_Checked, which turns on the resize handles in the preview.
             ShowMargins.IsChecked = true;
