@@ -18,7 +18,6 @@ namespace TelriTra.WorshipManager {
         private string[] _datatypes = { typeof(UIElement).ToString().ToLower(), "text" };
         private DragDropEffects _allowedEffects;
         private Brush _oldBackground;
-        private Thickness _oldBorderThickness;
 
         public string[] AllowedDataTypes {
             get { return _datatypes; }
@@ -96,14 +95,13 @@ namespace TelriTra.WorshipManager {
         private void Highlight(object sender, DragEventArgs e) {
             var scheduleTreeViewItem = e.Source as TreeViewItem;
             if (scheduleTreeViewItem != null) {
-                var ctrl = (Control) scheduleTreeViewItem;
                 // Only direct children of the drop target are highlighted, so nested items are
                 // left as they are.
                 if (scheduleTreeViewItem.Parent == _dropTarget) {
                     // The highlight is painted on Background, so that is the brush saved for
                     // restoring.
-                    _oldBackground = ctrl.Background;
-                    ctrl.Background = new SolidColorBrush(Color.FromRgb(206, 191, 94));
+                    _oldBackground = scheduleTreeViewItem.Background;
+                    scheduleTreeViewItem.Background = new SolidColorBrush(Color.FromRgb(206, 191, 94));
                 }
             }
         }
@@ -111,9 +109,8 @@ namespace TelriTra.WorshipManager {
         private void DeHighlight(object sender, DragEventArgs e) {
             var scheduleTreeViewItem = e.Source as TreeViewItem;
             if (scheduleTreeViewItem != null) {
-                var ctrl = (Control)scheduleTreeViewItem;
                 if (scheduleTreeViewItem.Parent == _dropTarget) {
-                    ctrl.Background = _oldBackground;
+                    scheduleTreeViewItem.Background = _oldBackground;
                 }
             }
         }

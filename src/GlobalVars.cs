@@ -43,7 +43,7 @@ namespace TelriTra.WorshipManager {
         public static int global_MainSplitRightSplit;
         public static string global_SchedulePath = "";
 
-        public static string global_ImagePath = (AppDomain.CurrentDomain.BaseDirectory + "Backgrounds");
+        public static string global_ImagePath = AppDomain.CurrentDomain.BaseDirectory + "Backgrounds";
         public static string global_FilterImagePath = "";
         public static bool global_FilterImageDisplay;
         public static Color global_FilterColor;
@@ -293,7 +293,7 @@ namespace TelriTra.WorshipManager {
             global_SongsMonitorMarginBottom = int.Parse(GetConfig("SongsMonitorMarginBottom"));
 
             // Set up Liturgy
-            global_LiturgyDB = (global_SongsDB);
+            global_LiturgyDB = global_SongsDB;
             global_LiturgyBackground = GetConfig("LiturgyBackground");
             if (global_LiturgyBackground.StartsWith(@"\")) { global_LiturgyBackground = global_ImagePath + global_LiturgyBackground; }
             global_LiturgyBackgroundColor = Color.FromRgb(

@@ -180,9 +180,9 @@ namespace TelriTra.WorshipManager
                     cmd.Parameters.AddWithValue("@sWrittenBy", this.WrittenBy);
                     cmd.Parameters.AddWithValue("@sCopyright", this.Copyright);
                     cmd.Parameters.AddWithValue("@sBackgroundImage", sBGimage);
-                    cmd.Parameters.AddWithValue("@sTextStyle", (this.TextStyle).ToString());
-                    cmd.Parameters.AddWithValue("@sTextAlign", (this.TextAlign).ToString());
-                    cmd.Parameters.AddWithValue("@sVerticalTextAlign", (this.VerticalTextAlign).ToString());
+                    cmd.Parameters.AddWithValue("@sTextStyle", this.TextStyle.ToString());
+                    cmd.Parameters.AddWithValue("@sTextAlign", this.TextAlign.ToString());
+                    cmd.Parameters.AddWithValue("@sVerticalTextAlign", this.VerticalTextAlign.ToString());
                     cmd.Parameters.AddWithValue("@iForeColorR", this.ForeColor.R);
                     cmd.Parameters.AddWithValue("@iForeColorG", this.ForeColor.G);
                     cmd.Parameters.AddWithValue("@iForeColorB", this.ForeColor.B);

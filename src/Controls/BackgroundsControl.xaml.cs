@@ -154,9 +154,9 @@ namespace TelriTra.WorshipManager.Controls
         {
             if (!DesignerProperties.GetIsInDesignMode(this)) //Hide on designer
             {
-                // The reference comparison guards against the handler running before the field is
-                // assigned during InitializeComponent.
-                if ((object)ImagesDir != null)
+                // Guards against the handler running before the field is assigned during
+                // InitializeComponent.
+                if (ImagesDir != null)
                 {
                     if (ImagesDir.SelectedItem != null)
                     {

@@ -139,7 +139,7 @@ namespace TelriTra.WorshipManager.Controls
 
                 newBible.Version = BibleVersions.SelectedItem.ToString();
                 newBible.Book = bookItem.Tag.ToString();
-                newBible.BookTitle = bookItem.ToString(); ;
+                newBible.BookTitle = bookItem.ToString();
                 newBible.Chapter = chapterItem.Tag.ToString();
                 newBible.StartVerse = StartVerse.Text;
                 newBible.EndVerse = EndVerse.Text;
@@ -273,7 +273,7 @@ namespace TelriTra.WorshipManager.Controls
             {
                 ComboBoxItem chapterCBI = (ComboBoxItem)e.AddedItems[0];
                 ComboBoxItem bookCBI = (ComboBoxItem)Books.Items[Books.SelectedIndex];
-                Verses.Update(BibleVersions.SelectedItem.ToString(), Int32.Parse(bookCBI.Tag.ToString()), Int32.Parse(chapterCBI.Contents.ToString()));
+                Verses.Update(BibleVersions.SelectedItem.ToString(), Int32.Parse(bookCBI.Tag.ToString()), Int32.Parse(chapterCBI.Contents));
 
                 // select the first verse in the list
                 if (lv.Items.Count > 0)

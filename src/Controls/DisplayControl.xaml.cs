@@ -159,8 +159,7 @@ namespace TelriTra.WorshipManager.Controls
                 _currentItem = Item;
                 this._defaultpage = DefaultPage;
 
-                FlowDocument doc = new FlowDocument();
-                doc = _currentItem.FlowDocument;
+                FlowDocument doc = _currentItem.FlowDocument;
                 
                 // Page and column width both equal the target monitor's pixel width. This gives
                 // one full-width column, with item margins in screen pixels.
@@ -275,10 +274,9 @@ namespace TelriTra.WorshipManager.Controls
             Storyboard storyboard = new Storyboard();
             TimeSpan duration = new TimeSpan(0, 0, 1);
             DoubleAnimation animation = new DoubleAnimation();
-            DoubleAnimation animation2 = new DoubleAnimation();
-            DoubleAnimation animation3 = new DoubleAnimation();
-            DoubleAnimation animation4 = new DoubleAnimation();
-            animation = new DoubleAnimation();
+            DoubleAnimation animation2;
+            DoubleAnimation animation3;
+            DoubleAnimation animation4;
             animation.From = from;
             animation.To = to;
             animation.Duration = new Duration(duration);
@@ -308,7 +306,6 @@ namespace TelriTra.WorshipManager.Controls
             Storyboard storyboard = new Storyboard();
             TimeSpan duration = new TimeSpan(0, 0, 2);
             DoubleAnimation animation = new DoubleAnimation();
-            animation = new DoubleAnimation();
             animation.From = 1;
             animation.To = 0;
             animation.Duration = new Duration(duration);
