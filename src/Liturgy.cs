@@ -203,10 +203,9 @@ namespace TelriTra.WorshipManager
                     cmd.Parameters.AddWithValue("@iShadowColorR", this.ShadowColor.R);
                     cmd.Parameters.AddWithValue("@iShadowColorG", this.ShadowColor.G);
                     cmd.Parameters.AddWithValue("@iShadowColorB", this.ShadowColor.B);
-                    // The type name tags the row so the collection query can pick out liturgy
-                    // items among other schedule items; it must match the string used in
-                    // LiturgyCollection.
-                    cmd.Parameters.AddWithValue("@sType", "TelriTra.WorshipManager.Liturgy");
+                    // The type name tags the row so the collection query in LiturgyCollection can
+                    // pick out liturgy items among other schedule items.
+                    cmd.Parameters.AddWithValue("@sType", GlobalVars.const_LiturgyType);
 
                     try
                     {

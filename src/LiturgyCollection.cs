@@ -28,7 +28,7 @@ namespace TelriTra.WorshipManager
             {
                 OleDbCommand cmd = new OleDbCommand(sql, conn);
                 cmd.CommandType = CommandType.StoredProcedure;
-                cmd.Parameters.AddWithValue("@sType", "TelriTra.WorshipManager.Liturgy");
+                cmd.Parameters.AddWithValue("@sType", GlobalVars.const_LiturgyType);
                 try
                 {
                     conn.Open();

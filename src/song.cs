@@ -236,9 +236,8 @@ namespace TelriTra.WorshipManager
 						myCommand.Parameters.AddWithValue("@iShadowColorR", this.ShadowColor.R);
 						myCommand.Parameters.AddWithValue("@iShadowColorG", this.ShadowColor.G);
 						myCommand.Parameters.AddWithValue("@iShadowColorB", this.ShadowColor.B);
-						// The type name is what SongCollection filters on, so it must match the
-						// string used there.
-						myCommand.Parameters.AddWithValue("@sType", "TelriTra.WorshipManager.Song");
+						// The type name is what SongCollection filters on.
+						myCommand.Parameters.AddWithValue("@sType", GlobalVars.const_SongType);
 
 						try
 						{
@@ -446,7 +445,7 @@ namespace TelriTra.WorshipManager
 			{
 				OleDbCommand myCommand = new OleDbCommand(sql, myConnection);
 				myCommand.CommandType = System.Data.CommandType.StoredProcedure;
-				myCommand.Parameters.AddWithValue("@sType", "TelriTra.WorshipManager.Song");
+				myCommand.Parameters.AddWithValue("@sType", GlobalVars.const_SongType);
 
 				try
 				{

@@ -89,7 +89,7 @@ namespace TelriTra.WorshipManager.Controls
 
             switch (item.GetType().ToString())
             {
-                case "TelriTra.WorshipManager.Song":
+                case GlobalVars.const_SongType:
                     foreach (Song x in App.mainWindow.Songs.Songs)
                     {
                         if (x.ID == item.ID)
@@ -104,7 +104,7 @@ namespace TelriTra.WorshipManager.Controls
                         }
                     }
                     break;
-                case "TelriTra.WorshipManager.Liturgy":
+                case GlobalVars.const_LiturgyType:
                     foreach (Liturgy x in App.mainWindow.Liturgys.Liturgys)
                     {
                         if (x.ID == item.ID)
@@ -472,15 +472,15 @@ namespace TelriTra.WorshipManager.Controls
                     // their full XML.
                     switch (scheduleItem.Attributes["type"].Value)
                     {
-                        case "TelriTra.WorshipManager.Song":
+                        case GlobalVars.const_SongType:
                             Song s = new Song(Int32.Parse(scheduleItem.Attributes["id"].Value));
                             AddScheduleItem(s, false, t.Items.Count);
                             break;
-                        case "TelriTra.WorshipManager.Liturgy":
+                        case GlobalVars.const_LiturgyType:
                             Liturgy l = new Liturgy(Int32.Parse(scheduleItem.Attributes["id"].Value));
                             AddScheduleItem(l, false, t.Items.Count);
                             break;
-                        case "TelriTra.WorshipManager.Bible":
+                        case GlobalVars.const_BibleType:
                             XmlDocument bd = new XmlDocument();
                             bd.LoadXml(scheduleItem.OuterXml);
                             Bible b = new Bible();
@@ -488,7 +488,7 @@ namespace TelriTra.WorshipManager.Controls
                             AddScheduleItem(b, false, t.Items.Count);
                             bd = null;
                             break;
-                        case "TelriTra.WorshipManager.Background":
+                        case GlobalVars.const_BackgroundType:
                             XmlDocument bkd = new XmlDocument();
                             bkd.LoadXml(scheduleItem.OuterXml);
                             Background bk = new Background();
@@ -809,7 +809,7 @@ namespace TelriTra.WorshipManager.Controls
                     case "Edit":
                         switch (s.Tag.GetType().ToString())
                         {
-                            case "TelriTra.WorshipManager.Song":
+                            case GlobalVars.const_SongType:
                                 Mouse.OverrideCursor = Cursors.Wait;
                                 // The editor works on a clone, so cancelling leaves the scheduled
                                 // item untouched. UpdateItem swaps the clone in on OK.
@@ -824,7 +824,7 @@ namespace TelriTra.WorshipManager.Controls
                                     this.UpdateItem(sng2);
                                 }
                                 break;
-                            case "TelriTra.WorshipManager.Liturgy":
+                            case GlobalVars.const_LiturgyType:
                                 Mouse.OverrideCursor = Cursors.Wait;
                                 Liturgy lt = (Liturgy)s.Tag;
                                 Liturgy lt2 = (Liturgy)lt.Clone();
@@ -863,10 +863,10 @@ namespace TelriTra.WorshipManager.Controls
                 {
                     switch (selected.Tag.GetType().ToString())
                     {
-                        case "TelriTra.WorshipManager.Song":
+                        case GlobalVars.const_SongType:
                             menuEdit.IsEnabled = true;
                             break;
-                        case "TelriTra.WorshipManager.Liturgy":
+                        case GlobalVars.const_LiturgyType:
                             menuEdit.IsEnabled = true;
                             break;
                     }
